@@ -68,12 +68,12 @@ public class GamePlayController : MonoBehaviour {
 
     public Transform MagicBlock;
     GameObject _myMagic;
-    int oldIDBLOCK;
+    int oldIDBLOCK = -1;
     GameObject tempObjectMagic;
 
     void Awake() {
         _instance = this;
-        this.RegisterListener(EventID.NeedGuide, ((param) =>
+        this.RegisterListener(EventID.NeedGuide, ((sender, param) =>
         {
           ShowGuide((int)param);
       }));
@@ -180,6 +180,10 @@ public class GamePlayController : MonoBehaviour {
             else if (_rankPanel.activeSelf)
             {
                 _rankPanel.SetActive(false);
+            }
+            else if (!_overPanel.activeSelf)
+            {
+                SaveData();
             }
         }
     }
@@ -690,6 +694,7 @@ public class GamePlayController : MonoBehaviour {
 
     public void SaveData()
     {
+        for (int i = 0; i < 3; i++) if (blocksInBottoms[i] == null) idBlocksInBottoms[i] = -1;
         SaveMap.SaveData(_myMatrix, _myScore, idBlocksInBottoms);
     }
 }

@@ -1,0 +1,6 @@
+public enum EventID
+{
+    None = 0,
+    NeedGuide,
+    GuideDone,
+}
