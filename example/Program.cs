@@ -255,7 +255,7 @@ public static class Program
                     Frames(1);
                     break;
                 case "type":
-                    if (Scene.input.isActiveAndEnabled) Scene.input.text = line.Trim().Substring(4).Trim();
+                    if (Scene.input.isActiveAndEnabled) Scene.input.text = line.Length > 5 ? line.Substring(5) : "";
                     Frames(1);
                     break;
                 case "quit":

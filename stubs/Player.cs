@@ -132,7 +132,7 @@ namespace UnityEngine
             foreach (var f in live.Select(g => g.GetComponent<UI.InputField>()).Where(f => f != null))
                 text.AppendLine("input \"" + f.text + "\" at " + at(f));
             foreach (var l in labels) text.AppendLine("label \"" + l + "\"");
-            foreach (var c in Colliders().Where(c => c.gameObject.components.OfType<MonoBehaviour>().Any(m => MonoBehaviour.Find(m.GetType(), "OnMouseDown") != null)))
+            foreach (var c in Colliders().Where(c => Hit(camera.WorldToScreenPoint(c.transform.position)) == c.gameObject && c.gameObject.components.OfType<MonoBehaviour>().Any(m => MonoBehaviour.Find(m.GetType(), "OnMouseDown") != null)))
                 text.AppendLine("tap " + c.name + " at " + at(c));
             var cells = new Dictionary<(int, int), KeyValuePair<float, char>>();
             Action<Component, char> draw = (c, ch) =>
