@@ -694,7 +694,11 @@ public class GamePlayController : MonoBehaviour {
 
     public void SaveData()
     {
-        for (int i = 0; i < 3; i++) if (blocksInBottoms[i] == null) idBlocksInBottoms[i] = -1;
+        for (int i = 0; i < 3; i++)
+        {
+            if (blocksInBottoms[i] == null)
+                idBlocksInBottoms[i] = -1;
+        }
         SaveMap.SaveData(_myMatrix, _myScore, idBlocksInBottoms);
     }
 }

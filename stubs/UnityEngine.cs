@@ -213,8 +213,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines() { routines.Clear(); }
-
         internal void Step(Coroutine co)
         {
             try

@@ -17,7 +17,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return 1 / 30f; } }
-        public static float time { get; internal set; }
+        internal static float time;
         public static float timeSinceLevelLoad { get { return time; } }
     }
 

@@ -26,11 +26,12 @@ public class PlayTests
         Assert.Equal("1", Game.Prefs(data)["isFirst"]);
 
         File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"isFirst\":\"1\",\"GuideDone\":\"1\",\"ID_ADS\":\"2\"}");
-        var later = Game.Play(data, "wait 1; wait 2");
+        var later = Game.Play(data, "wait 1; key X; wait 0.1");
         Assert.Contains("text countdown \"9\"", later);
         Assert.Contains("text text \"AD\"", later);
         Assert.Contains("ad: AdBuddiz interstitial shown", later);
         Assert.DoesNotContain("AdMob interstitial", later);
+        Assert.DoesNotContain("AdBuddiz interstitial closed", later);
         Assert.Contains("tap button 8 leaderboard", Game.Last(later));
 
         // The own ad screen closes on the server's error.

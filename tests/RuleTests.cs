@@ -55,6 +55,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void Preview_ShowsThePieceWhereItWouldLand_OnlyWhereItFits()
+    {
+        Play.ResetGame();
+        Frames(40);
+        Play.ShowMagicBlock(0, 45, Vector3.zero);
+        Frames(1);
+        Assert.Equal(".....+....", Game.Row(Scene.Screen(), 4));
+        Play.ShowMagicBlock(3, 45, Vector3.zero);
+        Frames(1);
+        Assert.Equal(".....+++..", Game.Row(Scene.Screen(), 4));
+        Play.ShowMagicBlock(3, 98, Vector3.zero);
+        Frames(1);
+        Assert.DoesNotContain("+", Scene.Screen());
+        Play.EndShowMagicBlock();
+    }
+
+    [Fact]
     public void FullRowAndColumn_ClearTogether_WithTheBonusForTwoLines()
     {
         Play.ResetGame();
