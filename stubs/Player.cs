@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static List<string> labels = new List<string>();
         static List<KeyValuePair<float, Action>> later = new List<KeyValuePair<float, Action>>();
         internal static string lastScreen = "";
-        public static int frameCount { get; private set; }
+        internal static int frameCount;
         static bool held, wasHeld;
         static GameObject pressed;
 

@@ -37,12 +37,11 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            var copy = Copy(source, map, null);
+            var copy = Copy((GameObject)original, map, null);
             foreach (var c in map.Values.OfType<MonoBehaviour>().ToArray()) Remap(c, map);
             copy.Refresh();
-            return original is GameObject ? copy : (Object)map[original];
+            return copy;
         }
 
         static GameObject Copy(GameObject s, Dictionary<object, object> map, Transform parent)
