@@ -72,6 +72,7 @@ public class AdBuddizController : MonoBehaviour {
 
     private void DidHideAd() {
         if(isShowNow) {
+            isShowNow = false;
             FirstAdsScript.isCompleteView = true;
         }
     }

@@ -83,6 +83,12 @@ public class AdModController : MonoBehaviour {
             isShowNow = false;
             FirstAdsScript.isCompleteView = true;
         }
+        // An InterstitialAd shows one ad: the next one needs a new object.
+        interstitial.Destroy();
+        interstitial = new InterstitialAd(idInterstitial);
+        interstitial.OnAdLoaded += interstitial_AdLoaded;
+        interstitial.OnAdFailedToLoad += interstitial_AdFailedToLoad;
+        interstitial.OnAdClosed += interstitial_AdClosed;
         RequestInterstitial(false);
     }
 

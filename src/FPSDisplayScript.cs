@@ -11,18 +11,18 @@ public class FPSDisplayScript : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		timeA = Time.timeSinceLevelLoad;
+		timeA = Time.realtimeSinceStartup;
 		DontDestroyOnLoad (this);
 	}
 	
 	// Update is called once per frame
 	void Update ()
 	{
-		if (Time.timeSinceLevelLoad - timeA <= 1) {
+		if (Time.realtimeSinceStartup - timeA <= 1) {
 			fps++;
 		} else {
 			lastFPS = fps + 1;
-			timeA = Time.timeSinceLevelLoad;
+			timeA = Time.realtimeSinceStartup;
 			fps = 0;
 		}
 	}

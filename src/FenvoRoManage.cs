@@ -48,12 +48,14 @@ public class FenvoRoManage {
     }
     public static IEnumerator TakeScreenShot() {
         yield return new WaitForEndOfFrame();
+        if (myScreenShot != null) Object.Destroy(myScreenShot);
         myScreenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         myScreenShot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         myScreenShot.Apply();
     }
     public static IEnumerator SharePicture(string title, string subject, string text) {
         yield return new WaitForEndOfFrame();
+        if (myScreenShot != null) Object.Destroy(myScreenShot);
         myScreenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         myScreenShot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         myScreenShot.Apply();

@@ -123,7 +123,7 @@ public class FirstAdsScript : MonoBehaviour {
 				PlayerPrefs.SetInt ("ID_ADS", FenvoRoManage.myAds);
 			}
 			catch (Exception e) {
-				Debug.LogError ("Lỗi :" + e.Data.ToString ());
+				Debug.LogError ("Lỗi :" + e.Message);
 				//Đặt ko dc thì lấy cái lần trước đã lưu
 				FenvoRoManage.myAds = PlayerPrefs.GetInt ("ID_ADS", 1);
 			}

@@ -133,6 +133,10 @@ public class GamePlayController : MonoBehaviour {
       CreateGame();
 	}
 
+    void OnDestroy() {
+        ButtonScript.OnClickedButton -= ButtonClicked;
+    }
+
     void SetMode(bool isDay) {
         _BGColor.backgroundColor = isDay ? _colorDay : _colorNight;
         _txtScore.color = isDay ? _colorNight : _colorDay;

@@ -92,7 +92,7 @@ namespace UnityEngine
         {
             if (!(o is GameObject g))
             {
-                var c = (Component)o;
+                if (!(o is Component c)) return;
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
                 if (c is MonoBehaviour m) { m.routines.Clear(); behaviours.Remove(m); }

@@ -1,7 +1,9 @@
 /*
  * Stand-ins for the ad and analytics SDKs the scripts call: GoogleMobileAds.Api (AdMob),
  * AdBuddiz, Firebase.Analytics and GoogleAnalytics. Each prints one line for what it does. An
- * interstitial loads at once, and the viewer closes it two seconds after it shows.
+ * interstitial loads at once, and the viewer closes it two seconds after it shows. An AdMob
+ * interstitial serves one ad: once shown, it fails to load again. AdBuddiz caches the next ad
+ * after one hides.
  */
 using System;
 using UnityEngine;
@@ -27,7 +29,7 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        bool loaded;
+        bool loaded, shown;
 
         public InterstitialAd(string adUnitId) { }
 
@@ -39,6 +41,12 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            if (shown)
+            {
+                Console.WriteLine("ad: AdMob interstitial failed to load");
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+                return;
+            }
             loaded = true;
             Console.WriteLine("ad: AdMob interstitial loaded");
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -47,9 +55,12 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             loaded = false;
+            shown = true;
             Console.WriteLine("ad: AdMob interstitial shown");
             Player.After(2, () => { Console.WriteLine("ad: AdMob interstitial closed"); OnAdClosed?.Invoke(this, EventArgs.Empty); });
         }
+
+        public void Destroy() { }
     }
 
     public class BannerView
@@ -102,7 +113,7 @@ public static class AdBuddizBinding
     {
         Console.WriteLine("ad: AdBuddiz interstitial shown");
         AdBuddizManager.didShowAd?.Invoke();
-        Player.After(2, () => { Console.WriteLine("ad: AdBuddiz interstitial closed"); AdBuddizManager.didHideAd?.Invoke(); });
+        Player.After(2, () => { Console.WriteLine("ad: AdBuddiz interstitial closed"); AdBuddizManager.didHideAd?.Invoke(); CacheAds(); });
     }
 }
 

@@ -19,6 +19,7 @@ namespace UnityEngine
         public static float deltaTime { get { return 1 / 30f; } }
         internal static float time;
         public static float timeSinceLevelLoad { get { return time; } }
+        public static float realtimeSinceStartup { get { return time; } }
     }
 
     public static class Input

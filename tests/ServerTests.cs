@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The network jobs against the stand-in server, through the proxy setting.
@@ -11,15 +12,16 @@ public class ServerTests
     }
 
     [Theory]
-    [InlineData(1, "ad: AdMob interstitial closed")]
-    [InlineData(2, "text text \"AD\"")]
-    public void StartUp_ShowsTheServersAdSetting_ThenTheBoard(int ads, string shown)
+    [InlineData(1, "ad: AdMob interstitial closed", 2)]
+    [InlineData(2, "text text \"AD\"", 3)]
+    public void StartUp_ShowsTheServersAdSetting_ThenTheBoard(int ads, string shown, int shows)
     {
         using var server = new Server(ads);
         var data = Game.NewData(Later());
-        var output = Game.Play(data, "wait 1; wait 2", server.proxy);
+        // Settings shows the next interstitial; none comes unasked.
+        var output = Game.Play(data, "wait 1; wait 2; wait 3; tap 40 760; wait 3; key Escape", server.proxy);
         Assert.Contains(shown, output);
-        Assert.Contains(ads == 1 ? "ad: AdMob interstitial shown" : "ad: AdBuddiz interstitial shown", output);
+        Assert.Equal(shows, Regex.Matches(output, ads == 1 ? "ad: AdMob interstitial shown" : "ad: AdBuddiz interstitial shown").Count);
         Assert.Contains("tap button 8 leaderboard", Game.Last(output));
         Assert.Equal(ads.ToString(), Game.Prefs(data)["ID_ADS"]);
     }
