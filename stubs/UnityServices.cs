@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 1 / 30f; } }
         internal static float time;
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float realtimeSinceStartup { get { return time; } }
     }
 
