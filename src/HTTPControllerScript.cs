@@ -21,8 +21,7 @@ class HTTPControllerScript
 
     public static IEnumerator SubmitScore(int score) {
         string name = PlayerPrefs.GetString("NameOfMe", "Guest");
-        var temp = urlRequest + "/userscore?deviceid=" + deviceID + "&gameid=" + gameID + "&score=" + score + "&name=" + WWW.EscapeURL(name, System.Text.Encoding.UTF8) + "&modeid=" + modeID;
-        WWW www = new WWW(temp);
+        WWW www = new WWW(urlRequest + "/userscore?deviceid=" + deviceID + "&gameid=" + gameID + "&score=" + score + "&name=" + WWW.EscapeURL(name, System.Text.Encoding.UTF8) + "&modeid=" + modeID);
         yield return www;
         
         if (!string.IsNullOrEmpty(www.error))

@@ -108,8 +108,7 @@ public class LoadMyAds : MonoBehaviour {
         WWW imageToLoadPath = new WWW(path);
         yield return imageToLoadPath;
         try {
-            Sprite tempSprite = Sprite.Create(imageToLoadPath.texture, new Rect(0, 0, imageToLoadPath.texture.width, imageToLoadPath.texture.height), Vector2.zero);
-            this.GetComponent<SpriteRenderer>().sprite = tempSprite;
+            this.GetComponent<SpriteRenderer>().sprite = Sprite.Create(imageToLoadPath.texture, new Rect(0, 0, imageToLoadPath.texture.width, imageToLoadPath.texture.height), Vector2.zero);
         } catch (Exception e) {
             Debug.Log(e.Message);
         }
