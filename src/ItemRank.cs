@@ -21,17 +21,17 @@ public class ItemRank : MonoBehaviour {
         _myScore.text = score;
     }
 
-    internal void SetMyData(int par)
+    internal void SetMyData(int index)
     {
         transform.localScale = Vector3.one;
-        transform.localPosition = new Vector3(0, StartItemY - par * stepItem);
-        if (par > 2) {
-            _mySTT.text = (par + 1) + "th";
+        transform.localPosition = new Vector3(0, StartItemY - index * stepItem);
+        if (index > 2) {
+            _mySTT.text = (index + 1) + "th";
         }
-        else if (par == 0) {
+        else if (index == 0) {
             _mySTT.text = "1st";
         }
-        else if (par == 1)
+        else if (index == 1)
         {
             _mySTT.text = "2nd";
         } else

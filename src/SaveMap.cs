@@ -52,8 +52,8 @@ class SaveMap
     }
     public static void ReadRegister() {
 
-        string[] temp = PlayerPrefs.GetString("SaveData_map","").Split(';');
-        if (temp.Length < 100)
+        string[] map = PlayerPrefs.GetString("SaveData_map","").Split(';');
+        if (map.Length < 100)
         {
             isSaveData = false;
             return;
@@ -61,7 +61,7 @@ class SaveMap
 
         for (int i = 0; i < 100; ++i)
         {
-            mapInGame[i] = System.Convert.ToInt16(temp[i]);
+            mapInGame[i] = System.Convert.ToInt16(map[i]);
         }
 
         string[] tempData = PlayerPrefs.GetString("SaveData_tempData", "").Split(';');
