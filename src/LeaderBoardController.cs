@@ -37,7 +37,7 @@ public class LeaderBoardController : MonoBehaviour {
         _myRank.text = string.Empty;
         _myName.text = string.Empty;
 
-        for (int i =0; i < 10; ++i)
+        for (int i =0; i < _myItems.Length; ++i)
         {
             if (_myItems[i] != null)
             {
